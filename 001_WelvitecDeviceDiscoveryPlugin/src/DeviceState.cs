@@ -10,5 +10,7 @@ public enum DeviceState
   Present,
   Missing,
   NotResponding,
-  BadData
+  BadData,
+  Error,
+  Available
 }
