@@ -40,14 +40,9 @@ public class AssemblyAttributeFinder
 
   public string GetVersion()
   {
-    var versionAttributes = Type.Assembly
-                                .GetCustomAttributes()
-                                .OfType<AssemblyVersionAttribute>()
-                                .ToList();
-
-    // The compiler usually turns the version setting into assembly metadata, not an attribute, so
-    // this often returns empty.
-    return versionAttributes.Count != 1 ? string.Empty : versionAttributes.First().Version;
+    // The compiler turns the version setting into the assembly's name, not an attribute, so it is
+    // read from there.
+    return Type.Assembly.GetName().Version?.ToString() ?? string.Empty;
   }
 
   public string GetFileVersion()
@@ -61,19 +56,16 @@ public class AssemblyAttributeFinder
   }
 
   /// <summary>
-  /// Prefers the assembly version and falls back to the file version; empty only when neither is
-  /// present exactly once.
+  /// Prefers the assembly version and falls back to the file version; empty only when the assembly
+  /// has no version and no single file version.
   /// </summary>
   public string GetAVersion()
   {
-    var versionAttributes = Type.Assembly
-                                .GetCustomAttributes()
-                                .OfType<AssemblyVersionAttribute>()
-                                .ToList();
+    var version = GetVersion();
 
-    if (versionAttributes.Count == 1)
+    if (version != string.Empty)
     {
-      return versionAttributes.First().Version;
+      return version;
     }
 
     var fileVersionAttributes = Type.Assembly

@@ -104,9 +104,9 @@ public abstract class BaseLog : ISupportLogging
     var isMac = RuntimeInformation.IsOSPlatform(OSPlatform.OSX);
 
     string userPath;
-    if(isWindows)
+    if(isWindows || RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
     {
-      // On Windows this is the machine-wide data folder, so logs are shared across users.
+      // On Windows and Linux this is the machine-wide data folder, so logs are shared across users.
       userPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
     }
     else if(isMac)
@@ -115,8 +115,7 @@ public abstract class BaseLog : ISupportLogging
     }
     else
     {
-      // Any platform other than Windows or macOS, including Linux, throws here, so StartLogging
-      // fails there.
+      // Any platform other than Windows, Linux or macOS throws here, so StartLogging fails there.
       throw new PlatformNotSupportedException("This platform is not supported.");
     }
 
@@ -141,8 +140,8 @@ public class IndividualLog : BaseLog
 
     newLoggerConfig.Enrich.FromLogContext();
 
-    // Always Verbose here; the MinimumLevel property is not applied by this class.
-    newLoggerConfig.MinimumLevel.Verbose();
+    // MinimumLevel applies here; it is Verbose unless set.
+    SetMinimumLevel(newLoggerConfig);
 
     if(WriteToDebug)
       newLoggerConfig.WriteTo.Debug(formatProvider: CultureInfo.CurrentCulture);
