@@ -209,10 +209,7 @@ internal sealed class MdnsSdDeviceDiscoveryProvider : IProvideDeviceDiscovery, I
     /// <param name="service"></param>
     private void AddDevice(DiscoveredDeviceData device, string service)
     {
-        if (!DiscoveredDevices.ContainsKey(service))
-        {
-            DiscoveredDevices[service] = new ConcurrentBag<DiscoveredDeviceData>();
-        }
+        DiscoveredDevices.TryAdd(service, new ConcurrentBag<DiscoveredDeviceData>());
 
         if (DuplicatePrevention.Contains($"{service}{device.Device.IpAddress}"))
             return;
