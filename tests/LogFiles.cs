@@ -8,11 +8,9 @@ internal static class LogFiles
   public static string Folder(string product) =>
     Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Welvitec", product, "Logs");
 
-  public static string Fresh(string product)
+  public static void Fresh(string product)
   {
-    var folder = Folder(product);
-    if (Directory.Exists(folder)) Directory.Delete(folder, true);
-    return folder;
+    if (Directory.Exists(Folder(product))) Directory.Delete(Folder(product), true);
   }
 
   public static string Daily(string product, string name) =>

@@ -48,10 +48,10 @@ public sealed class MdnsSdDiscoveryTests : IDisposable
         var discovered = Assert.Single(ended).DiscoveredDevices;
         var onService = Assert.Single(discovered);
         Assert.Equal("_welvitec-two._tcp.local", onService.Key);
-        var byAddress = onService.Value.OrderBy(device => device.Device.Port).ToList();
+        var byPort = onService.Value.OrderBy(device => device.Device.Port).ToList();
         Assert.Equal(["127.0.0.1:4301:device-one", "127.0.0.2:4302:device-two"],
-                     byAddress.Select(device => $"{device.Device.IpAddress}:{device.Device.Port}:{device.Device.HostName}"));
-        Assert.All(byAddress, device => Assert.NotEmpty(device.LastSeen));
+                     byPort.Select(device => $"{device.Device.IpAddress}:{device.Device.Port}:{device.Device.HostName}"));
+        Assert.All(byPort, device => Assert.NotEmpty(device.LastSeen));
     }
 
     [Fact]
