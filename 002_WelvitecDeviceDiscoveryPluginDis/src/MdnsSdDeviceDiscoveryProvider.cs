@@ -185,7 +185,7 @@ internal sealed class MdnsSdDeviceDiscoveryProvider : IProvideDeviceDiscovery, I
                 {
                     IpAddress = ipAddress.Address,
                     Port = (int)srv.Port,
-                    HostName = srv.Name.Labels.First()
+                    HostName = srv.Target.Labels.First()
                 }
             };
 
@@ -211,10 +211,9 @@ internal sealed class MdnsSdDeviceDiscoveryProvider : IProvideDeviceDiscovery, I
     {
         DiscoveredDevices.TryAdd(service, new ConcurrentBag<DiscoveredDeviceData>());
 
-        if (DuplicatePrevention.Contains($"{service}{device.Device.IpAddress}"))
+        if (!DuplicatePrevention.Add($"{service}{device.Device.IpAddress}"))
             return;
 
-        DuplicatePrevention.Add($"{service}{device.Device.IpAddress}");
         DiscoveredDevices[service].Add(device);
         // Raised on the thread that delivered the answer, while scanning is still running.
         FireDeviceDiscoveredEvent(device);
