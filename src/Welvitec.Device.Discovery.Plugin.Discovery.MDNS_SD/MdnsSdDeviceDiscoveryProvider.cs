@@ -106,7 +106,7 @@ internal sealed class MdnsSdDeviceDiscoveryProvider : IProvideDeviceDiscovery, I
     /// </summary>
     public async Task Discover()
     {
-        var message = $"Discovery started";
+        var message = "Discovery started";
         Logger.Log.Information(message);
         // Both collections are cleared so that each run reports only what it found itself.
         DiscoveredDevices.Clear();
@@ -184,7 +184,7 @@ internal sealed class MdnsSdDeviceDiscoveryProvider : IProvideDeviceDiscovery, I
                 Device =
                 {
                     IpAddress = ipAddress.Address,
-                    Port = (int)srv.Port,
+                    Port = srv.Port,
                     HostName = srv.Target.Labels.First()
                 }
             };
