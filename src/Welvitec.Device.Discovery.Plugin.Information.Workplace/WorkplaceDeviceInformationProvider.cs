@@ -7,12 +7,12 @@ namespace Welvitec.Device.Discovery.Plugin.Information.Workplace;
 
 internal sealed class WorkplaceDeviceInformationProvider : IProvideDeviceInformation, IProvideId, IProvideSettings, ISupportStartAndStop, IProvideDiscoveryServiceName
 {
-    public WorkplaceDeviceInformationProvider() : base()
+    public WorkplaceDeviceInformationProvider()
     {
         // The literal always parses, so Id is a fixed value shared by every instance of this
         // provider.
-        _ = Guid.TryParse("22E7C332-DC4E-4093-88BA-6988E10E8B0D", out var data);
-        Id = data;
+        _ = Guid.TryParse("22E7C332-DC4E-4093-88BA-6988E10E8B0D", out var guid);
+        Id = guid;
     }
 
     public event EventHandler<DeviceInformationProvidedEventArgs>? DeviceInformationProvided;
@@ -40,7 +40,7 @@ internal sealed class WorkplaceDeviceInformationProvider : IProvideDeviceInforma
         {
             // Same as Name with spaces removed; "Workplace-NATS" has none, so the result is
             // unchanged.
-            return $"{Name.Replace(" ", "")}";
+            return Name.Replace(" ", "");
         }
     }
 
@@ -70,11 +70,11 @@ internal sealed class WorkplaceDeviceInformationProvider : IProvideDeviceInforma
     /// Raises DeviceInformationProvided once, after the query finishes, whether the device answered
     /// or not.
     /// </summary>
-    public async Task<DeviceInformation> GetInformation(DiscoveryDeviceData universalDeviceData)
+    public async Task<DeviceInformation> GetInformation(DiscoveryDeviceData discoveryDeviceData)
     {
         GetDeviceInformationWorker worker = new GetDeviceInformationWorker(Logger);
 
-        DeviceInformation information = await worker.GetDeviceInformation(universalDeviceData);
+        DeviceInformation information = await worker.GetDeviceInformation(discoveryDeviceData);
 
         FireDeviceInformationProvidedEvent(information);
         return information;
